@@ -106,7 +106,7 @@ public class GameTests {
 		foreach (Slider meter in meters.Skip(1)) meter.value = 10;
 		Engine.Frame();
 		Assert.DoesNotContain("bonus", AudioSource.Played);
-		meters[0].value = 11;
+		meters[0].value = 10;
 		Engine.Frame();
 		Assert.All(meters, meter => Assert.Equal(0, meter.value));
 		// The time shown this frame was written before the bonus was added.
