@@ -228,15 +228,13 @@ public class ShapeManager : MonoBehaviour {
 		int r = row;
 		if (col == PreviewColumn) {
 			r -= PreviewColumnShiftAmount;
-			// The column wrap uses Columns and the row wrap uses Rows; both ranges agree only when
-			// the grid is square.
-			if (r < 0) r += GameSettings.Columns;
-			if (r >= GameSettings.Columns) r -= GameSettings.Columns;
+			if (r < 0) r += GameSettings.Rows;
+			if (r >= GameSettings.Rows) r -= GameSettings.Rows;
 		}
 		if (row == PreviewRow) {
 			c -= PreviewRowShiftAmount;
-			if (c < 0) c += GameSettings.Rows;
-			if (c >= GameSettings.Rows) c -= GameSettings.Rows;
+			if (c < 0) c += GameSettings.Columns;
+			if (c >= GameSettings.Columns) c -= GameSettings.Columns;
 		}
 		return Shapes[c][r];
 	}

@@ -10,6 +10,7 @@ using Xunit;
 public class GameTests {
 	static void Load(string scene) {
 		Engine.Builder = Host.Build;
+		Input.mouseHeld = false;
 		SceneManager.LoadScene(scene);
 		Engine.Frame();
 		AudioSource.Played.Clear();
@@ -21,6 +22,27 @@ public class GameTests {
 
 	static string TextOf(string name) {
 		return Engine.Objects.First(o => o.name == name).GetComponent<Text>().text;
+	}
+
+	/// <summary>
+	/// A settled level whose shapes are laid out so that no shift of one line lines up three alike.
+	/// </summary>
+	static ShapeManager SettledPatternBoard() {
+		Load("GameLevel");
+		Host.Run("wait 3");
+		ShapeManager board = Find<ShapeManager>();
+		for (int c = 0; c < GameSettings.Columns; ++c) {
+			for (int r = 0; r < GameSettings.Rows; ++r) {
+				board.Shapes[c][r].GetComponent<ShapeInfo>().ShapeTypeID = (c + 2 * r) % 5 + 1;
+			}
+		}
+		return board;
+	}
+
+	static void Mouse(bool held, ShapeManager board, int c, int r) {
+		Input.mouseHeld = held;
+		Input.mousePosition = Camera.main.WorldToScreenPoint(board.GetWorldPositionForShapeLocation(c, r));
+		Engine.Frame();
 	}
 
 	[Fact]
@@ -132,5 +154,56 @@ public class GameTests {
 		Host.Run("wait 4");
 		Assert.Equal("ScoreScreen", Engine.Scene);
 		Assert.Equal(200, GameSettings.LastScore);
+	}
+
+	[Fact]
+	public void DraggingShiftsTheRowOrColumnUnderThePressWithWrap() {
+		ShapeManager board = SettledPatternBoard();
+		GameObject[] row = board.Shapes.Select(column => column[3]).ToArray();
+		Host.Run("drag 0 3 2 3");
+		Assert.Equal(row, Enumerable.Range(0, 7).Select(c => board.Shapes[(c + 2) % 7][3]));
+
+		GameObject[] column3 = board.Shapes[3].ToArray();
+		Host.Run("drag 3 0 3 2");
+		Assert.Equal(column3, Enumerable.Range(0, 7).Select(r => board.Shapes[3][(r + 2) % 7]));
+		Assert.All(board.Shapes.SelectMany(column => column), shape => Assert.False(shape.GetComponent<ShapeInfo>().beingDragged));
+		Assert.False(board.DeletionPaused);
+	}
+
+	[Fact]
+	public void APressOffTheBoardOrWhileShapesFallShiftsNothing() {
+		Load("GameLevel");
+		Engine.Frame();
+		ShapeManager board = Find<ShapeManager>();
+		GameObject[] before = board.Shapes.SelectMany(column => column).ToArray();
+		Host.Run("drag 0 3 2 3");
+		Assert.Equal(before, board.Shapes.SelectMany(column => column));
+
+		Host.Run("wait 3");
+		Host.Run("drag -3 3 0 3");
+		Assert.Equal(before, board.Shapes.SelectMany(column => column));
+	}
+
+	[Fact]
+	public void WhileHeldThePreviewMarksAMatchOnlyTheShiftMakes() {
+		ShapeManager board = SettledPatternBoard();
+		// Row 3 moved left by one wraps its first shape round to column 6, under two of its kind.
+		GameObject wrapped = board.Shapes[0][3];
+		int id = wrapped.GetComponent<ShapeInfo>().ShapeTypeID;
+		board.Shapes[6][4].GetComponent<ShapeInfo>().ShapeTypeID = id;
+		board.Shapes[6][5].GetComponent<ShapeInfo>().ShapeTypeID = id;
+		board.CheckForMatchingPieces();
+		Assert.False(board.HasMatchingPieces());
+
+		Mouse(true, board, 1, 3);
+		Mouse(true, board, 0, 3);
+		Engine.Frame();
+		Assert.Equal(3, wrapped.GetComponent<ShapeInfo>().visualDestinationPosition.x);
+		Assert.True(wrapped.GetComponent<ShapeInfo>().beingDragged);
+		Assert.All(new[] { wrapped, board.Shapes[6][4], board.Shapes[6][5] }, shape => Assert.True(shape.GetComponent<ShapeInfo>().MatchCount > 2));
+		Assert.Same(wrapped, board.Shapes[0][3]);
+
+		Mouse(false, board, 0, 3);
+		Assert.Same(wrapped, board.Shapes[6][3]);
 	}
 }

@@ -118,6 +118,10 @@ namespace UnityEngine {
 	public class Camera {
 		public static Camera main = new Camera();
 
+		public Vector3 ScreenToWorldPoint(Vector3 position) {
+			return new Vector3((position.x - 400) / 80, (position.y - 400) / 80, position.z);
+		}
+
 		public Vector3 WorldToScreenPoint(Vector3 position) {
 			return new Vector3(400 + position.x * 80, 400 + position.y * 80, position.z);
 		}

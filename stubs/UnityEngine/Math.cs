@@ -60,9 +60,28 @@ namespace UnityEngine {
 			this.center = center;
 			this.size = size;
 		}
+
+		public Vector3 min {
+			get { return center - size * 0.5f; }
+		}
+
+		public Vector3 max {
+			get { return center + size * 0.5f; }
+		}
+
+		/// <summary>
+		/// True for a point inside the box or on its faces.
+		/// </summary>
+		public bool Contains(Vector3 point) {
+			return point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y && point.z >= min.z && point.z <= max.z;
+		}
 	}
 
 	public static class Mathf {
+		public static float Abs(float f) {
+			return System.Math.Abs(f);
+		}
+
 		public static float Max(float a, float b) {
 			return System.Math.Max(a, b);
 		}
@@ -81,6 +100,13 @@ namespace UnityEngine {
 		public static float Lerp(float a, float b, float t) {
 			t = System.Math.Clamp(t, 0, 1);
 			return a + (b - a) * t;
+		}
+
+		/// <summary>
+		/// Wraps t into 0..length.
+		/// </summary>
+		public static float Repeat(float t, float length) {
+			return t - (float)System.Math.Floor(t / length) * length;
 		}
 
 		/// <summary>
