@@ -106,7 +106,7 @@ public static class Host {
 		return true;
 	}
 
-	static void Mouse(bool held, Vector3 position) {
+	public static void Mouse(bool held, Vector3 position) {
 		Input.mouseHeld = held;
 		Input.mousePosition = position;
 		Engine.Frame();

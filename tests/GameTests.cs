@@ -39,12 +39,6 @@ public class GameTests {
 		return board;
 	}
 
-	static void Mouse(bool held, ShapeManager board, int c, int r) {
-		Input.mouseHeld = held;
-		Input.mousePosition = Camera.main.WorldToScreenPoint(board.GetWorldPositionForShapeLocation(c, r));
-		Engine.Frame();
-	}
-
 	[Fact]
 	public void ScreensAdvanceOnMouseRelease() {
 		Load("TitleScreen");
@@ -195,15 +189,18 @@ public class GameTests {
 		board.CheckForMatchingPieces();
 		Assert.False(board.HasMatchingPieces());
 
-		Mouse(true, board, 1, 3);
-		Mouse(true, board, 0, 3);
+		Vector3 from = Camera.main.WorldToScreenPoint(board.GetWorldPositionForShapeLocation(1, 3));
+		Vector3 to = Camera.main.WorldToScreenPoint(board.GetWorldPositionForShapeLocation(0, 3));
+		Host.Mouse(true, from);
+		Host.Mouse(true, to);
+		// The board marks matches before GameManager moves the preview, so one frame more.
 		Engine.Frame();
 		Assert.Equal(3, wrapped.GetComponent<ShapeInfo>().visualDestinationPosition.x);
 		Assert.True(wrapped.GetComponent<ShapeInfo>().beingDragged);
 		Assert.All(new[] { wrapped, board.Shapes[6][4], board.Shapes[6][5] }, shape => Assert.True(shape.GetComponent<ShapeInfo>().MatchCount > 2));
 		Assert.Same(wrapped, board.Shapes[0][3]);
 
-		Mouse(false, board, 0, 3);
+		Host.Mouse(false, to);
 		Assert.Same(wrapped, board.Shapes[6][3]);
 	}
 }
