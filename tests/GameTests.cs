@@ -203,4 +203,27 @@ public class GameTests {
 		Host.Mouse(false, to);
 		Assert.Same(wrapped, board.Shapes[6][3]);
 	}
+
+	[Fact]
+	public void ThePreviewWrapsAColumnByRowsOnABoardThatIsNotSquare() {
+		GameSettings.Rows = 5;
+		try {
+			ShapeManager board = SettledPatternBoard();
+			// Column 6 moved up by one wraps its top shape round to row 0, beside two of its kind.
+			GameObject wrapped = board.Shapes[6][4];
+			int id = wrapped.GetComponent<ShapeInfo>().ShapeTypeID;
+			board.Shapes[5][0].GetComponent<ShapeInfo>().ShapeTypeID = id;
+			board.Shapes[4][0].GetComponent<ShapeInfo>().ShapeTypeID = id;
+			board.CheckForMatchingPieces();
+			Assert.False(board.HasMatchingPieces());
+
+			Host.Mouse(true, Camera.main.WorldToScreenPoint(board.GetWorldPositionForShapeLocation(6, 1)));
+			Host.Mouse(true, Camera.main.WorldToScreenPoint(board.GetWorldPositionForShapeLocation(6, 2)));
+			Engine.Frame();
+			Assert.True(wrapped.GetComponent<ShapeInfo>().MatchCount > 2);
+		} finally {
+			Engine.Objects.Clear();
+			GameSettings.Rows = 7;
+		}
+	}
 }
