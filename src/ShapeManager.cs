@@ -250,9 +250,9 @@ public class ShapeManager : MonoBehaviour {
 				while (l > 0 && GetPreviewAdjustedShape(l - 1, m).GetComponent<ShapeInfo>().ShapeTypeID == findID && !GetPreviewAdjustedShape(l - 1, m).GetComponent<ShapeInfo>().fallingToGravity) {
 					l--;
 				}
-				int minusMatch = 1;
+				int horizontalMatch = 1;
 				while (l < GameSettings.Columns - 1 && GetPreviewAdjustedShape(l + 1, m).GetComponent<ShapeInfo>().ShapeTypeID == findID && !GetPreviewAdjustedShape(l + 1, m).GetComponent<ShapeInfo>().fallingToGravity) {
-					minusMatch++;
+					horizontalMatch++;
 					l++;
 				}
 
@@ -261,15 +261,15 @@ public class ShapeManager : MonoBehaviour {
 				while (m > 0 && GetPreviewAdjustedShape(l, m - 1).GetComponent<ShapeInfo>().ShapeTypeID == findID && !GetPreviewAdjustedShape(l, m - 1).GetComponent<ShapeInfo>().fallingToGravity) {
 					m--;
 				}
-				int plusMatch = 1;
+				int verticalMatch = 1;
 				while (m < GameSettings.Rows - 1 && GetPreviewAdjustedShape(l, m + 1).GetComponent<ShapeInfo>().ShapeTypeID == findID && !GetPreviewAdjustedShape(l, m + 1).GetComponent<ShapeInfo>().fallingToGravity) {
-					plusMatch++;
+					verticalMatch++;
 					m++;
 				}
 
 				// Stores the longer of the horizontal and vertical runs through this cell; 3 or
 				// more means matched.
-				GetPreviewAdjustedShape(j, i).GetComponent<ShapeInfo>().MatchCount = Mathf.Max(minusMatch, plusMatch);
+				GetPreviewAdjustedShape(j, i).GetComponent<ShapeInfo>().MatchCount = Mathf.Max(horizontalMatch, verticalMatch);
 			}
 		}
 	}
