@@ -297,11 +297,11 @@ public class ShapeManager : MonoBehaviour {
 				// Each empty slot pulls down the nearest shape above it, or a new shape once none
 				// remain, with increasing delay up the column.
 				if (Shapes[i][j] == null) {
-					int blankIndex = j + 1;
-					while (blankIndex < GameSettings.Rows && Shapes[i][blankIndex] == null) blankIndex++;
-					if (blankIndex < GameSettings.Rows) {
-						Shapes[i][j] = Shapes[i][blankIndex];
-						Shapes[i][blankIndex] = null;
+					int aboveIndex = j + 1;
+					while (aboveIndex < GameSettings.Rows && Shapes[i][aboveIndex] == null) aboveIndex++;
+					if (aboveIndex < GameSettings.Rows) {
+						Shapes[i][j] = Shapes[i][aboveIndex];
+						Shapes[i][aboveIndex] = null;
 						Shapes[i][j].GetComponent<ShapeInfo>().visualDestinationPosition = GetWorldPositionForShapeLocation(i, j);
 					} else {
 						Shapes[i][j] = SpawnRandomShape();
